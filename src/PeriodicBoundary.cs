@@ -1,0 +1,68 @@
+using UnityEngine;
+
+/// <summary>
+/// Wraps rods that leave the cube around to the opposite face.
+/// </summary>
+public class PeriodicBoundary : MonoBehaviour
+{
+    GameObject mainUI;
+    GameObject mainSpace;
+
+    void Start()
+    {
+        mainUI = GameObject.Find("Main UI");
+        mainSpace = GameObject.Find("Main space");
+    }
+
+    // When the colliding body crosses the border of the cube-shaped simulation space, the molecules is simply 
+    // moved to the opposite position (factoring the size of the simulation space)
+    private void OnTriggerExit(Collider other)
+    {
+        // Only the first axis found outside the half side is wrapped on each exit; another axis
+        // waits for a later exit.
+        if (Mathf.Abs(other.transform.position.x - mainSpace.transform.position.x) > mainUI.GetComponent<Parameters>().sideVolume/2)
+        {
+            Vector3 tmp = other.GetComponent<Rigidbody>().transform.localPosition;
+            if (tmp.x < 0)
+            {
+                // Moves the coordinate 100 units toward zero and then mirrors it: for example, x =
+                // 130 becomes -30.
+                tmp.x += 100;
+            }
+            else
+            {
+                tmp.x -= 100;
+            }
+            tmp.x = -tmp.x;
+            other.GetComponent<Rigidbody>().transform.localPosition = tmp;
+        }
+        else if (Mathf.Abs(other.transform.position.y - mainSpace.transform.position.y) > mainUI.GetComponent<Parameters>().sideVolume / 2)
+        {
+            Vector3 tmp = other.GetComponent<Rigidbody>().transform.localPosition;
+            if (tmp.y < 0)
+            {
+                tmp.y += 100;
+            }
+            else
+            {
+                tmp.y -= 100;
+            }
+            tmp.y = -tmp.y;
+            other.GetComponent<Rigidbody>().transform.localPosition = tmp;
+        }
+        else if (Mathf.Abs(other.transform.position.z - mainSpace.transform.position.z) > mainUI.GetComponent<Parameters>().sideVolume / 2)
+        {
+            Vector3 tmp = other.GetComponent<Rigidbody>().transform.localPosition;
+            if (tmp.z < 0)
+            {
+                tmp.z += 100;
+            }
+            else
+            {
+                tmp.z -= 100;
+            }
+            tmp.z = -tmp.z;
+            other.GetComponent<Rigidbody>().transform.localPosition = tmp;
+        }
+    }
+}
