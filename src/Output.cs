@@ -112,7 +112,7 @@ public class Output : MonoBehaviour
             lastPlot = 0;
             j = 0;
             // Reallocated on every stopped step so a new start begins with an empty buffer.
-            lines = new string[(int)(gameObject.GetComponent<Parameters>().duration / deltaTime) + 1];
+            lines = new string[(int)(gameObject.GetComponent<Parameters>().duration / gameObject.GetComponent<Parameters>().deltaTime) + 1];
         }
     }
 }

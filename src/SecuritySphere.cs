@@ -23,8 +23,8 @@ public class SecuritySphere : MonoBehaviour
         spaceSize = 100 + mainUI.GetComponent<Parameters>().sideVolume;
         if (other.tag == "rode")
         {
-            // Only positive overshoot is checked; a rod far out on a negative axis is not reset.
-            if (other.transform.localPosition.x > spaceSize || other.transform.localPosition.y > spaceSize || other.transform.localPosition.z > spaceSize)
+            // A rod far out on either side of any axis is reset.
+            if (Mathf.Abs(other.transform.localPosition.x) > spaceSize || Mathf.Abs(other.transform.localPosition.y) > spaceSize || Mathf.Abs(other.transform.localPosition.z) > spaceSize)
             {
                 other.transform.localPosition = Vector3.zero;
             }

@@ -53,9 +53,9 @@ public class Snapping : MonoBehaviour
             // Requires the other rod to lie on the +up side of this one, so only a head-to-tail
             // contact can join.
             float directAngle = Vector3.Angle(transform.up, other.transform.position - transform.position);
-            // Both counts must be below 11; a merge can still push the sum of the two counts plus
-            // 1 above 11, and Update and Output would then index out of range.
-            if (relativeAngle < maxRelativeAngle && directAngle < maxDirectAngle && connexionCnt < 11 && connexionCntOther < 11)
+            // The joined count (the two counts plus 1) must stay at 11 or below, so that Update and
+            // Output stay in range.
+            if (relativeAngle < maxRelativeAngle && directAngle < maxDirectAngle && connexionCnt + connexionCntOther < 11)
             {
                 // Tip of this rod and base of the other; joining needs these points within
                 // maxPosMargin.

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -88,11 +89,38 @@ public class SimulationTests
     }
 
     [Fact]
+    public void RodFarOutOnANegativeAxisIsPutBack()
+    {
+        Player player = InterfaceTests.NewPlayer(out _);
+        GameObject rod = OneRod(player, new Vector3(0, 0, -500), Vector3.zero);
+        player.Step();
+        Assert.Equal(Vector3.zero, rod.transform.localPosition);
+    }
+
+    [Fact]
     public void RodsMeetingEndToEndJoin()
     {
         GameObject rod = Assert.Single(Meet(0, 0));
         Assert.Equal(1, rod.GetComponent<Snapping>().connexionCnt);
         Assert.Equal(70, rod.transform.localScale.y);
         Assert.Equal(new Color(0.082353f, 0.917647f, 0, 0), rod.GetComponent<Renderer>().material.color);
+    }
+
+    [Fact]
+    public void JoinKeepsTheConnexionCountAtMost11()
+    {
+        Assert.Equal(2, Meet(6, 5).Length);
+        Assert.Equal(11, Assert.Single(Meet(5, 5)).GetComponent<Snapping>().connexionCnt);
+    }
+
+    [Fact]
+    public void StepsBeforeTheFirstStartRaiseNothing()
+    {
+        TextWriter console = Console.Out;
+        StringWriter shown = new StringWriter();
+        Console.SetOut(shown);
+        new Player().Do("run 5");
+        Console.SetOut(console);
+        Assert.DoesNotContain("Exception", shown.ToString());
     }
 }
