@@ -32,8 +32,9 @@ public class Output : MonoBehaviour
         // stopped.
         lines = new string[(int)(gameObject.GetComponent<Parameters>().duration / deltaTime) + 1];
 
-        // Checking if the selected directory exists, if not, creating it
-        if (!Directory.Exists(filePath))
+        // Checking if the selected directory exists, if not, creating it; an empty path is the
+        // working directory
+        if (filePath != "" && !Directory.Exists(filePath))
         {
             Directory.CreateDirectory(filePath);
         }

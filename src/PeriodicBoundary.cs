@@ -25,15 +25,14 @@ public class PeriodicBoundary : MonoBehaviour
             Vector3 tmp = other.GetComponent<Rigidbody>().transform.localPosition;
             if (tmp.x < 0)
             {
-                // Moves the coordinate 100 units toward zero and then mirrors it: for example, x =
-                // 130 becomes -30.
-                tmp.x += 100;
+                // Moves the coordinate one side length back, onto the opposite face: for example,
+                // with a side of 300, x = 160 becomes -140.
+                tmp.x += mainUI.GetComponent<Parameters>().sideVolume;
             }
             else
             {
-                tmp.x -= 100;
+                tmp.x -= mainUI.GetComponent<Parameters>().sideVolume;
             }
-            tmp.x = -tmp.x;
             other.GetComponent<Rigidbody>().transform.localPosition = tmp;
         }
         else if (Mathf.Abs(other.transform.position.y - mainSpace.transform.position.y) > mainUI.GetComponent<Parameters>().sideVolume / 2)
@@ -41,13 +40,12 @@ public class PeriodicBoundary : MonoBehaviour
             Vector3 tmp = other.GetComponent<Rigidbody>().transform.localPosition;
             if (tmp.y < 0)
             {
-                tmp.y += 100;
+                tmp.y += mainUI.GetComponent<Parameters>().sideVolume;
             }
             else
             {
-                tmp.y -= 100;
+                tmp.y -= mainUI.GetComponent<Parameters>().sideVolume;
             }
-            tmp.y = -tmp.y;
             other.GetComponent<Rigidbody>().transform.localPosition = tmp;
         }
         else if (Mathf.Abs(other.transform.position.z - mainSpace.transform.position.z) > mainUI.GetComponent<Parameters>().sideVolume / 2)
@@ -55,13 +53,12 @@ public class PeriodicBoundary : MonoBehaviour
             Vector3 tmp = other.GetComponent<Rigidbody>().transform.localPosition;
             if (tmp.z < 0)
             {
-                tmp.z += 100;
+                tmp.z += mainUI.GetComponent<Parameters>().sideVolume;
             }
             else
             {
-                tmp.z -= 100;
+                tmp.z -= mainUI.GetComponent<Parameters>().sideVolume;
             }
-            tmp.z = -tmp.z;
             other.GetComponent<Rigidbody>().transform.localPosition = tmp;
         }
     }

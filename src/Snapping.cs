@@ -65,9 +65,9 @@ public class Snapping : MonoBehaviour
                 switch (Vector3.Magnitude(posConnexionConcerned - posConnexionAttempt) < maxPosMargin)
                 {
                     case true:
-                        // Compares raw Euler y values, so angles near 0 and 360 count as far
-                        // apart.
-                        switch (Mathf.Abs(transform.localEulerAngles.y - other.transform.localEulerAngles.y) < maxTwistAngle)
+                        // Compares the shortest turn between the Euler y values, so angles near 0
+                        // and 360 count as close.
+                        switch (Mathf.Abs(Mathf.DeltaAngle(transform.localEulerAngles.y, other.transform.localEulerAngles.y)) < maxTwistAngle)
                         {
                             case true:
                                 // Determines which molecule becomes the one that will be destroyed, and decides from which one is made the other
@@ -95,9 +95,9 @@ public class Snapping : MonoBehaviour
                                     // The other molecule is the one that is destroyed
                                     transform.localPosition -= (posConnexionAttempt - posConnexionConcerned) / 2;
                                     other.transform.localPosition -= (posConnexionConcerned - posConnexionAttempt) / 2;
-                                    float ex = other.transform.localEulerAngles.x - transform.localEulerAngles.x;
-                                    float ey = other.transform.localEulerAngles.y - transform.localEulerAngles.y;
-                                    float ez = other.transform.localEulerAngles.z - transform.localEulerAngles.z;
+                                    float ex = Mathf.DeltaAngle(transform.localEulerAngles.x, other.transform.localEulerAngles.x);
+                                    float ey = Mathf.DeltaAngle(transform.localEulerAngles.y, other.transform.localEulerAngles.y);
+                                    float ez = Mathf.DeltaAngle(transform.localEulerAngles.z, other.transform.localEulerAngles.z);
                                     transform.Rotate(new Vector3(ex / 2, ey / 2, ez / 2));
 
                                     // Same chunck of code that the second case (for elongation)

@@ -73,10 +73,11 @@ public class SimulationTests
     public void RodLeavingMainSpaceIsWrapped()
     {
         Player player = InterfaceTests.NewPlayer(out _);
-        // The side is about 303: 140 is in, 160 is out, and 160 comes back as 100 less, mirrored.
+        // The side is about 303: 140 is in, 160 is out, and 160 comes back one side length less.
         GameObject rod = OneRod(player, new Vector3(140, 5, 0), new Vector3(1000, 0, 0));
         player.Step();
-        Assert.Equal(new Vector3(-60, 5, 0), rod.transform.localPosition);
+        float side = GameObject.Find("Main UI").GetComponent<Parameters>().sideVolume;
+        Assert.Equal(new Vector3(160 - side, 5, 0), rod.transform.localPosition);
     }
 
     [Fact]

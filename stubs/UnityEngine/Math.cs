@@ -131,6 +131,9 @@ namespace UnityEngine
         public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Log(float f) => MathF.Log(f);
         public static float Abs(float f) => MathF.Abs(f);
+
+        // The shortest turn from current to target, in degrees, in [-180, 180).
+        public static float DeltaAngle(float current, float target) => ((target - current) % 360 + 540) % 360 - 180;
     }
 
     public static class Random
