@@ -31,8 +31,8 @@ public class Forces : MonoBehaviour
             // Applies initial speed and spin to the molecule
             other.GetComponent<Rigidbody>().velocity = speed * 1000 * Mathf.Pow(10,9) * Random.onUnitSphere * NextGaussianDouble();
             // Raises Unity's default cap on angular velocity so the spin set below is not clamped.
-            other.GetComponent<Rigidbody>().maxAngularVelocity = 628.31854f; // 2*pi*100
-            other.GetComponent<Rigidbody>().angularVelocity = 6.2831855f * Random.onUnitSphere * 10; // 2*pi
+            other.GetComponent<Rigidbody>().maxAngularVelocity = 2 * Mathf.PI * 100;
+            other.GetComponent<Rigidbody>().angularVelocity = 2 * Mathf.PI * Random.onUnitSphere * 10;
         }
     }
 

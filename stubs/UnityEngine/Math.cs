@@ -127,6 +127,8 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float PI = MathF.PI;
+
         public static float Pow(float f, float p) => MathF.Pow(f, p);
         public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Log(float f) => MathF.Log(f);
