@@ -48,10 +48,6 @@ public class Parameters : MonoBehaviour
         return start;
     }
 
-    #endregion
-
-    #region GetterAndSetter
-
     public void SetStart(bool value)
     {
         start = value;
