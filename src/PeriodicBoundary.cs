@@ -26,7 +26,7 @@ public class PeriodicBoundary : MonoBehaviour
             if (tmp.x < 0)
             {
                 // Moves the coordinate one side length back, onto the opposite face: for example,
-                // with a side of 300, x = 160 becomes -140.
+                // with a side of 300, x = -160 becomes 140.
                 tmp.x += mainUI.GetComponent<Parameters>().sideVolume;
             }
             else
